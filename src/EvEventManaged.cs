@@ -1,0 +1,542 @@
+namespace AppMgrCppSharp
+{
+    /// <summary>
+    /// Container for nested enums of numeric message codes. It holds no state, so the codes are
+    /// reached through the nested enum types, e.g. EvEventManaged.CV_MSGS.MSG_TASK_RUN_FAILED.
+    /// </summary>
+    public class EvEventManaged
+    {
+        /// <summary>
+        /// Empty constructor. Nothing in this class needs an instance, because the nested enums are
+        /// used through the type.
+        /// </summary>
+        public EvEventManaged()
+        {
+
+        }
+
+        /// <summary>
+        /// Every member has an explicit value, so the order of declaration carries no meaning and
+        /// entries can be moved freely. Changing a value breaks any code that stores or compares
+        /// the number, so values must stay fixed once shipped. The underlying type is int, so a new
+        /// code must stay at or below 0x7FFFFFFF to compile without a cast.
+        /// </summary>
+        public enum CV_MSGS
+        {
+            /// <summary>
+            /// The high byte varies by name family here. 0x04 is used here, 0x23 for the
+            /// MSG_GUIMSG, MSG_TASK, MSG_SCHED and MSG_TM names, and 0x4a for the alert tokens. The
+            /// audit OPS names use 0x54, and the audit PARAMS names use 0x55.
+            /// </summary>
+            MSG_SIM_INVALID_ARG_COMBO = 0x04000007,
+            MSG_GUIMSG_SC_OPERATIONFAIL = 0x2300000c,
+            MSG_TASK_OPERATIONUNKNOWN = 0x2300000e,
+            MSG_TASK_EVMGRS_SCHED_CANT_DECOUPLE = 0x23000130,
+            MSG_GUIMSG_SECURITY_USER_CAPABILITY = 0x230001ce,
+            MSG_TASK_EVMGRS_SCHED_CANT_DECOUPLE_GENERIC_POLICY = 0x230002a3,
+            MSG_GUIMSG_UNSUPPORTED_OPERATION = 0x23000318,
+            /// <summary>
+            /// The schedule wording codes run from 0x23000347 upward with a gap at 0x23000351. Do
+            /// not assume every value in this range is defined.
+            /// </summary>
+            MSG_SCHED_ONE_TIME = 0x23000347,
+            MSG_SCHED_EVERY_DAY = 0x23000348,
+            MSG_SCHED_EVERY_WEEKS = 0x23000349,
+            MSG_SCHED_EVERY_DAYS = 0x2300034a,
+            MSG_SCHED_EVERY_MONTHS = 0x2300034b,
+            MSG_SCHED_EVERY_MONTH = 0x2300034c,
+            MSG_SCHED_ON_DAY = 0x2300034d,
+            MSG_SCHED_ON = 0x2300034e,
+            MSG_SCHED_EVERY_YRS = 0x2300034f,
+            MSG_SCHED_AT = 0x23000350,
+            MSG_SCHED_UNTIL = 0x23000352,
+            MSG_SCHED_FOR_OCCUR = 0x23000353,
+            MSG_SCHED_STARTING = 0x23000354,
+            /// <summary>
+            /// The month codes are contiguous and in calendar order. January 0x23000355 plus 11
+            /// gives December 0x23000360. Inserting or renumbering one would break any offset
+            /// arithmetic over this run.
+            /// </summary>
+            MSG_SCHED_DATA_JANUARY = 0x23000355,
+            MSG_SCHED_DATA_FEBRUARY = 0x23000356,
+            MSG_SCHED_DATA_MARCH = 0x23000357,
+            MSG_SCHED_DATA_APRIL = 0x23000358,
+            MSG_SCHED_DATA_MAY = 0x23000359,
+            MSG_SCHED_DATA_JUNE = 0x2300035a,
+            MSG_SCHED_DATA_JULY = 0x2300035b,
+            MSG_SCHED_DATA_AUGUST = 0x2300035c,
+            MSG_SCHED_DATA_SEPTEMBER = 0x2300035d,
+            MSG_SCHED_DATA_OCTOBER = 0x2300035e,
+            MSG_SCHED_DATA_NOVEMBER = 0x2300035f,
+            MSG_SCHED_DATA_DECEMBER = 0x23000360,
+            /// <summary>
+            /// The weekday codes run contiguously from Sunday 0x23000361 to Saturday 0x23000367, so
+            /// Sunday plus 6 gives Saturday. WEEKDAY, DAY and WEEKEND follow right after them as
+            /// separate values.
+            /// </summary>
+            MSG_SCHED_DATA_SUNDAY = 0x23000361,
+            MSG_SCHED_DATA_MONDAY = 0x23000362,
+            MSG_SCHED_DATA_TUESDAY = 0x23000363,
+            MSG_SCHED_DATA_WEDNESDAY = 0x23000364,
+            MSG_SCHED_DATA_THURSDAY = 0x23000365,
+            MSG_SCHED_DATA_FRIDAY = 0x23000366,
+            MSG_SCHED_DATA_SATURDAY = 0x23000367,
+            MSG_SCHED_DATA_WEEKDAY = 0x23000368,
+            MSG_SCHED_DATA_DAY = 0x23000369,
+            MSG_SCHED_DATA_WEEKEND = 0x2300036a,
+            MSG_SCHED_DATA_IMMEDIATE = 0x2300036b,
+            MSG_SCHED_TT_BACKUP = 0x23000374,
+            MSG_SCHED_TT_RESTORE = 0x23000375,
+            MSG_SCHED_TT_ADMIN = 0x23000376,
+            MSG_SCHED_EB_FULL = 0x23000377,
+            MSG_SCHED_EB_DIFFERENTIAL = 0x23000378,
+            MSG_SCHED_EB_STARTNEWMEDIA = 0x2300037d,
+            MSG_SCHED_EB_TEMPLATE = 0x2300038e,
+            MSG_GUIMSG_CAPABILITY_SCHEDULE_ADMIN_NAME = 0x230003c9,
+            MSG_GUIMSG_CAPABILITY_SCHEDULE_APPLICATION_NAME = 0x230003cb,
+            MSG_GUIMSG_SECURITY_OBJECT_CLIENT_TYPE = 0x230003ef,
+            MSG_SCHED_SRM_ANALYSIS = 0x230004f0,
+            MSG_SCHED_SRM_DISCOVERY = 0x230004f1,
+            MSG_GUIMSG_GENERIC_FAILURE = 0x23000507,
+            MSG_SCHED_ER_TO_LOCATION = 0x2300055c,
+            MSG_SCHED_ALL_COPIES = 0x2300055d,
+            MSG_SCHED_DATA_RECOVERY = 0x2300055e,
+            MSG_SCHED_DATAAGING = 0x2300055f,
+            MSG_SCHED_ERASEDATA = 0x23000560,
+            MSG_SCHED_DATAAGINGFORECAST = 0x23000561,
+            MSG_SCHED_DR_BACKUP = 0x23000562,
+            MSG_SCHED_AUXCOPY = 0x23000563,
+            MSG_SCHED_VERIFYDATA = 0x23000564,
+            MSG_SCHED_REPORT = 0x23000565,
+            MSG_SCHED_VT = 0x23000566,
+            MSG_SCHED_MEDIA_INV = 0x23000567,
+            MSG_SCHED_EXPORT = 0x23000568,
+            MSG_SCHED_TAPE_ERASE = 0x23000569,
+            MSG_SCHED_MEDIAPREDICTION = 0x2300056a,
+            MSG_SCHED_DRIVE_VALIDATION = 0x2300056b,
+            MSG_SCHED_DRIVE_CLEANING = 0x2300056c,
+            MSG_SCHED_DOWNLOADUPD = 0x2300056d,
+            MSG_SCHED_INSTALLUPD = 0x2300056e,
+            MSG_SCHED_SRM_REPORT = 0x2300056f,
+            MSG_SCHED_OFFLINECI = 0x23000570,
+            MSG_SCHED_MAGLIB_MAINT = 0x23000571,
+            MSG_SCHED_CCM_CAPT = 0x23000572,
+            MSG_SCHED_CCM_MERGE = 0x23000573,
+            MSG_SCHED_MAGLIBVOLRECON = 0x23000574,
+            MSG_SCHED_FDC = 0x23000575,
+            MSG_SCHED_PREPARATION = 0x23000576,
+            MSG_SCHED_MEDIA_REFRESH = 0x23000577,
+            MSG_SCHED_EXT_DATA_PROCESSOR = 0x23000578,
+            MSG_SCHED_CATALOG_MEDIA = 0x23000579,
+            MSG_SCHED_INFOMGMT = 0x2300057a,
+            MSG_SCHED_SNAPTOTAPE = 0x2300057b,
+            /// <summary>
+            /// The ordinal codes FIRST through FOURTH are contiguous, 0x2300057c to 0x2300057f, and
+            /// LAST comes right after them at 0x23000580.
+            /// </summary>
+            MSG_SCHED_FIRST = 0x2300057c,
+            MSG_SCHED_SECOND = 0x2300057d,
+            MSG_SCHED_THIRD = 0x2300057e,
+            MSG_SCHED_FOURTH = 0x2300057f,
+            MSG_SCHED_LAST = 0x23000580,
+            /// <summary>
+            /// The MSG_TM frequency codes run in the order one-time, daily, weekly, monthly,
+            /// monthly relative, yearly, yearly relative, from 0x23000581 to 0x23000587.
+            /// </summary>
+            MSG_TM_ONETIME = 0x23000581,
+            MSG_TM_DAILY = 0x23000582,
+            MSG_TM_WEEKLY = 0x23000583,
+            MSG_TM_MONTHLY = 0x23000584,
+            MSG_TM_MONTHLY_REL = 0x23000585,
+            MSG_TM_YEARLY = 0x23000586,
+            MSG_TM_YEARLY_REL = 0x23000587,
+            MSG_TM_UNTIL = 0x23000588,
+            MSG_TM_STARTING = 0x23000589,
+            MSG_TM_AT = 0x2300058a,
+            MSG_TM_ASSOCIATIONS = 0x2300058b,
+            MSG_TM_CLIENT = 0x2300058c,
+            MSG_TM_APPTYPE = 0x2300058d,
+            MSG_TM_INSTANCE = 0x2300058e,
+            MSG_TM_BKPSET = 0x2300058f,
+            MSG_TM_SUBCLIENT = 0x23000590,
+            MSG_TM_SPOLICY = 0x23000591,
+            MSG_TM_SPOLCOPY = 0x23000592,
+            MSG_TM_SCHED = 0x23000593,
+            MSG_TM_SCHENAME = 0x23000594,
+            MSG_TASK_PERFORM_OPERATION_FAILED = 0x23000597,
+            MSG_TASK_CLONE_FAILED = 0x23000598,
+            MSG_TASK_RUN_FAILED = 0x23000599,
+            MSG_TASK_DELETE_FAILED = 0x2300059a,
+            MSG_TASK_ENABLE_FAILED = 0x2300059b,
+            MSG_TASK_DISABLE_FAILED = 0x2300059c,
+            MSG_TASK_DECOUPLE_FAILED = 0x2300059d,
+            MSG_TASK_FAILED_JOB_DETAIL = 0x2300059e,
+            MSG_CREATE_TASK_INFO_MISSING = 0x2300059f,
+            MSG_CREATE_TASK_DUPLICATE = 0x230005a0,
+            MSG_CREATE_TASK_FAILED = 0x230005a1,
+            /// <summary>
+            /// This value, 0x23001258, lies far outside the surrounding 0x230005xx run. Declaration
+            /// order here says nothing about numeric order.
+            /// </summary>
+            MSG_UPDATE_TIMEZONE_FAILED = 0x23001258,
+            MSG_CREATE_SUBTASK_DUPLICATE = 0x230005a2,
+            MSG_TASK_INVALID = 0x230005b8,
+            MSG_TASK_DISABLED = 0x230005b9,
+            MSG_TASK_DELETED = 0x230005ba,
+            MSG_TASK_INVALID_TIMEZONE = 0x230005bb,
+            MSG_TASK_RESCHEDULE_ERROR = 0x230005bc,
+            MSG_TASK_NO_PATTERN = 0x230005bd,
+            MSG_TASK_INVALID_PATTERN = 0x230005be,
+            MSG_TASK_EXPIRED_PATTERN = 0x230005bf,
+            MSG_TASK_SAS_FAILED = 0x230005c0,
+            MSG_TASK_SAS_FILE_EXISTS = 0x230005c1,
+            MSG_TASK_SAS_INVALID_PATH = 0x230005c2,
+            MSG_TASK_PREV_FAILED = 0x230005c7,
+            MSG_TASK_CALENDER_EXCEPTION = 0x230005c8,
+            MSG_TASK_SECURITY_CHECK_FAILED = 0x230005c9,
+            MSG_TASK_LICENSE_CHECK_FAILED = 0x230005ca,
+            MSG_TASK_SECURITY_INVALID_TASK_TYPE = 0x230005cb,
+            MSG_TASK_SECURITY_INVALID_STASK_TYPE = 0x230005cc,
+            MSG_TASK_SECURITY_INVALID_POLICY_TYPE = 0x230005cd,
+            MSG_TASK_SAS_INVALID_PATH_FOLDER = 0x230005ce,
+            MSG_TASK_FAIL_NO_STASK = 0x230005cf,
+            MSG_MODIFY_TASK_FAILED = 0x230005d0,
+            MSG_TASK_RUN_FAILED_NO_TASK = 0x230005d1,
+            MSG_TASK_RUN_FAILED_NO_ASSOC = 0x230005d2,
+            /// <summary>
+            /// This value, 0x230011fc, sits apart from its neighbours MSG_TASK_RUN_FAILED_NO_TASK
+            /// and MSG_TASK_RUN_FAILED_NO_ASSOC. Do not derive it from them.
+            /// </summary>
+            MSG_TASK_RUN_FAILED_NO_SC = 0x230011fc,
+            MSG_TASK_PAT_MAX_OCCUR = 0x230005d3,
+            MSG_TASK_INVALID_FREQ_TYPE = 0x230005d4,
+            MSG_TASK_HOL_CHECK_FAIL = 0x230005d5,
+            MSG_CREATE_REPORT_DUPLICATE = 0x230005d6,
+            MSG_CREATE_TASK_MISSING_AGENTLESS_ENTITY = 0x2300067e,
+            MSG_CREATE_TASK_MISSING_APPLICATION_ENTITY = 0x2300067f,
+            MSG_CREATE_TASK_MISSING_BACKUPSET_ENTITY = 0x23000680,
+            MSG_CREATE_TASK_MISSING_CLIENT_GROUP_ENTITY = 0x23000681,
+            MSG_CREATE_TASK_MISSING_CLIENT_ENTITY = 0x23000682,
+            MSG_CREATE_TASK_MISSING_COPY_ENTITY = 0x23000683,
+            MSG_CREATE_TASK_MISSING_STORAGE_POLICY_ENTITY = 0x23000684,
+            MSG_CREATE_TASK_MISSING_INSTANCE_ENTITY = 0x23000685,
+            MSG_CREATE_TASK_MISSING_SUBCLIENT_ENTITY = 0x23000686,
+            MSG_CREATE_TASK_MISSING_TRACKING_POLICY_ENTITY = 0x23000687,
+            MSG_CREATE_TASK_MISSING_MEDIA_AGENT_ENTITY = 0x23000688,
+            MSG_CREATE_TASK_MISSING_SRM_REPORTSET_ENTITY = 0x23000689,
+            MSG_CREATE_TASK_MISSING_SRM_TEMPLATE_ENTITY = 0x2300068a,
+            MSG_MODIFY_AGENTLESS_POLICY_JOB_RUNNING = 0x2300068b,
+            MSG_DELETE_AGENTLESS_POLICY_JOB_RUNNING = 0x2300068c,
+            MSG_CREATE_DEDUP_TASK_FAILED = 0x230006b7,
+            MSG_TM_ASSOCCLIENT = 0x2300074f,
+            MSG_TM_ASSOCAPPTYPE = 0x23000750,
+            MSG_TM_ASSOCINSTANCE = 0x23000751,
+            MSG_TM_ASSOCBKPSET = 0x23000752,
+            MSG_TM_ASSOCSUBCLIENT = 0x23000753,
+            MSG_TM_ASSOCSTORAGEPOLICY = 0x23000754,
+            MSG_TM_ASSOCSTORAGEPOLICYCOPY = 0x23000755,
+            MSG_GUIMSG_GENERIC_FAILURE_NO_PERMISSION = 0x23000756,
+            MSG_TM_ASSOCCLIENTGROUP = 0x2300076f,
+            MSG_TASK_NO_SPECIFIC_FS_AGENT_ASSOCIATION = 0x230007b6,
+            MSG_GUIMSG_TASK_CANNOT_RESUBMIT_JOB_FOR_OTHER = 0x23000802,
+            MSG_GUIMSG_TFA_EMAIL_SUBJECT = 0x2300082b,
+            MSG_GUIMSG_TFA_EMAIL_MAIN_TEXT = 0x2300082c,
+            MSG_GUIMSG_TFA_EMAIL_SECRET_TEXT = 0x2300082d,
+            MSG_GUIMSG_TFA_EMAIL_LOGIN = 0x2300082e,
+            MSG_GUIMSG_TFA_EMAIL_SECRET_KEY = 0x2300082f,
+            MSG_GUIMSG_TFA_EMAIL_OTP = 0x23000830,
+            MSG_GUIMSG_TFA_EMAIL_SIGNATURE = 0x23000831,
+            MSG_GUIMSG_CREATE_AUXCOPY_JOB_FAILED = 0x23000873,
+            MSG_GUIMSG_CREATE_OFFLINE_CI_JOB_FAILED = 0x23000874,
+            MSG_GUIMSG_CREATE_SNAP_BACKUP_JOB_FAILED = 0x23000875,
+            MSG_GUIMSG_ALERT_SCOM_NOT_REACHABLE = 0x2300089f,
+            MSG_GUIMSG_ALERT_SCOM_BAD_USERNAME_PASSWORD = 0x230008a0,
+            MSG_GUIMSG_ALERT_SCOM_IMPORT_MP_FAILED = 0x230008a1,
+            MSG_GUIMSG_ALERT_SCOM_MULTIPLE_MP_FOUND = 0x230008a2,
+            MSG_GUIMSG_ALERT_SCOM_TEST_FAILED = 0x230008a3,
+            MSG_GUIMSG_ALERT_SCOM_TEST_SUCCESS = 0x230008a4,
+            MSG_GUIMSG_ALERT_SCOM_IMPORT_MP_SUCCESS = 0x230008a5,
+            MSG_GUIMSG_ALERT_SCOM_MP_QUERY_FAILED = 0x230008a6,
+            MSG_GUIMSG_ALERT_SCOM_MP_QUERY_MP_PRESENT = 0x230008a7,
+            MSG_GUIMSG_ALERT_SCOM_MP_UNINSTALL_SUCCESS = 0x230008a8,
+            MSG_GUIMSG_ALERT_SCOM_MP_UNINSTALL_FAILED = 0x230008a9,
+            MSG_GUIMSG_ALERT_SCOM_MP_CONFIGURED = 0x230008aa,
+            MSG_GUIMSG_ALERT_SCOM_MP_CONFIGURED_UPDATE = 0x230008ab,
+            MSG_GUIMSG_ALERT_SCOM_MP_NOT_CONFIGURED = 0x230008ac,
+            MSG_GUIMSG_ALERT_SCOM_MULTIPLE_MP_STATUS_FOUND = 0x230008ad,
+            MSG_GUIMSG_PRINT_ERR_OPERATION_NOT_SUPPORTED = 0x230008c0,
+            MSG_GUIMSG_SET_CLIENT_LOCK_OWNER_VALIDATION_FAIL = 0x230008d8,
+            MSG_GUIMSG_CLIENT_LOCK_FAILED = 0x230008f2,
+            MSG_GUIMSG_USER_CAN_NOT_MANAGE_LOCKEDCLIENT_OWNER = 0x230008fa,
+            MSG_GUIMSG_USER_NEEDS_EMAIL_BEFORE_LOCK = 0x230008fb,
+            MSG_GUIMSG_USER_CANNOT_LOCK_WITH_UG = 0x230008fc,
+            MSG_GUIMSG_CREATE_REPLICATION_JOB_FAILED = 0x23000906,
+            MSG_GUIMSG_ENDUSER_CANNOT_RUN_PREPOST_CMDS_RESTORE = 0x23000922,
+            MSG_GUIMSG_SECURITY_INPLACE_SAME_FOLDER = 0x2300092f,
+            MSG_GUIMSG_CANNOT_DELETE_SYS_DDB_BACKUP_SCHPOLICY = 0x2300093a,
+            MSG_USER_PASSWORD_RESET_EMAIL_SUBJECT = 0x230009ae,
+            MSG_GUIMSG_CREATE_SCHEDULE_DUPLICATE = 0x23000ab8,
+            MSG_GUIMSG_SECURITY_INPLACE_MAP_FILE = 0x23000ae4,
+            MSG_GUIMSG_USER_PASSWORD_RESET_EMAIL_TEMPLATE_BODY_TITLE = 0x23000aee,
+            MSG_USER_PASSWORD_RESET_EMAIL_TEMPLATE_BODY = 0x23000aef,
+            MSG_GUIMSG_USER_CANNOT_LOCK_EDGE_CLIENTS = 0x23000b27,
+            MSG_GUIMSG_CREATE_SCHEDULE_DUPLICATE_ORA_LIVE_SYNC = 0x23000b9f,
+            MSG_GUIMSG_USER_PASSWORD_RESET_AD_USER_TEMPLATE_BODY = 0x23000bbb,
+            MSG_GUIMSG_USER_PASSWORD_RESET_EMAIL_TEMPLATE_NEW_BODY = 0x23000bbc,
+            MSG_GUIMSG_USER_PASSWORD_CHANGE_NOTIFICATION_EMAIL_SUBJECT = 0x23000bbd,
+            MSG_GUIMSG_USER_PASSWORD_CHANGE_NOTIFICATION_EMAIL_TEMPLATE_BODY_TITLE = 0x23000bbe,
+            MSG_GUIMSG_USER_PASSWORD_CHANGE_NOTIFICATION_EMAIL_TEMPLATE_BODY = 0x23000bbf,
+            MSG_GUIMSG_AUTHORIZE_DELETE_CONTACT_ADMIN_SUBJECT = 0x23000bc0,
+            MSG_GUIMSG_AUTHORIZE_DELETE_CONTACT_ADMIN_BODY_TITLE = 0x23000bc1,
+            MSG_GUIMSG_AUTHORIZE_DELETE_CONTACT_ADMIN_BODY = 0x23000bc2,
+            MSG_GUIMSG_AUTHORIZE_DELETE_CONTACT_USER_SUBJECT = 0x23000bc3,
+            MSG_GUIMSG_AUTHORIZE_DELETE_CONTACT_USER_BODY_TITLE = 0x23000bc4,
+            MSG_GUIMSG_AUTHORIZE_DELETE_CONTACT_USER_BODY = 0x23000bc5,
+            MSG_GUIMSG_CANNOT_DELETE_SYSTEM_SCHEDULE_POLICY = 0x23000bd2,
+            MSG_GUIMSG_CUSTOM_PROPERTY_DUPLICATE_FOUND = 0x23000bfa,
+            MSG_GUIMSG_CUSTOM_PROPERTY_NOT_FOUND = 0x23000bfb,
+            MSG_GUIMSG_PERMISSION_CUSTOM_PROPERTY_DENIED = 0x23000c22,
+            MSG_GUIMSG_CREATE_FILE_ACTIVITY = 0x23000ca4,
+            MSG_GUIMSG_CREATE_FOLDER_ACTIVITY = 0x23000ca5,
+            MSG_GUIMSG_DELETE_FILE_ACTIVITY = 0x23000ca6,
+            MSG_GUIMSG_DELETE_FOLDER_ACTIVITY = 0x23000ca7,
+            MSG_GUIMSG_DELETE_SHARE_ACTIVITY = 0x23000ca8,
+            MSG_GUIMSG_DOWNLOAD_FILE_ACTIVITY = 0x23000ca9,
+            MSG_GUIMSG_DOWNLOAD_FOLDER_ACTIVITY = 0x23000caa,
+            MSG_GUIMSG_MOVE_FILE_ACTIVITY = 0x23000cab,
+            MSG_GUIMSG_MOVE_FOLDER_ACTIVITY = 0x23000cac,
+            MSG_GUIMSG_RENAME_FILE_ACTIVITY = 0x23000cad,
+            MSG_GUIMSG_RENAME_FOLDER_ACTIVITY = 0x23000cae,
+            MSG_GUIMSG_SHARE_FILE_ACTIVITY = 0x23000caf,
+            MSG_GUIMSG_SHARE_FOLDER_ACTIVITY = 0x23000cb0,
+            MSG_GUIMSG_UPDATE_SHARE_ACTIVITY = 0x23000cb1,
+            MSG_GUIMSG_TASK_DELETE_FAILED_PLAN_ASSOCIATED = 0x23000d18,
+            MSG_GUIMSG_MULTI_CREATE_FILE_ACTIVITY = 0x23000d22,
+            MSG_GUIMSG_MULTI_CREATE_FOLDER_ACTIVITY = 0x23000d23,
+            MSG_GUIMSG_MULTI_DELETE_FILE_ACTIVITY = 0x23000d24,
+            MSG_GUIMSG_MULTI_DELETE_FOLDER_ACTIVITY = 0x23000d25,
+            MSG_GUIMSG_MULTI_DOWNLOAD_FILE_ACTIVITY = 0x23000d26,
+            MSG_GUIMSG_MULTI_DOWNLOAD_FOLDER_ACTIVITY = 0x23000d27,
+            MSG_GUIMSG_MULTI_MOVE_FILE_ACTIVITY = 0x23000d28,
+            MSG_GUIMSG_MULTI_MOVE_FOLDER_ACTIVITY = 0x23000d29,
+            MSG_GUIMSG_MULTI_RENAME_FILE_ACTIVITY = 0x23000d2a,
+            MSG_GUIMSG_MULTI_RENAME_FOLDER_ACTIVITY = 0x23000d2b,
+            MSG_GUIMSG_SHARE_ACTIVITY_MESSAGE_TIME = 0x23000d32,
+            MSG_GUIMSG_CREATE_FILE_ACTIVITY_DIGEST = 0x23000d59,
+            MSG_GUIMSG_CREATE_FOLDER_ACTIVITY_DIGEST = 0x23000d5a,
+            MSG_GUIMSG_DELETE_FILE_ACTIVITY_DIGEST = 0x23000d5b,
+            MSG_GUIMSG_DELETE_FOLDER_ACTIVITY_DIGEST = 0x23000d5c,
+            MSG_GUIMSG_DELETE_SHARE_ACTIVITY_DIGEST = 0x23000d5d,
+            MSG_GUIMSG_DOWNLOAD_FILE_ACTIVITY_DIGEST = 0x23000d5e,
+            MSG_GUIMSG_DOWNLOAD_FOLDER_ACTIVITY_DIGEST = 0x23000d5f,
+            MSG_GUIMSG_MOVE_FILE_ACTIVITY_DIGEST = 0x23000d60,
+            MSG_GUIMSG_MOVE_FOLDER_ACTIVITY_DIGEST = 0x23000d61,
+            MSG_GUIMSG_RENAME_FILE_ACTIVITY_DIGEST = 0x23000d62,
+            MSG_GUIMSG_RENAME_FOLDER_ACTIVITY_DIGEST = 0x23000d63,
+            MSG_GUIMSG_SHARE_FILE_ACTIVITY_DIGEST = 0x23000d64,
+            MSG_GUIMSG_SHARE_FOLDER_ACTIVITY_DIGEST = 0x23000d65,
+            MSG_GUIMSG_UPDATE_SHARE_ACTIVITY_DIGEST = 0x23000d66,
+            MSG_GUIMSG_USER_NOT_ADMIN_COMMCELL = 0x23000dbc,
+            MSG_GUIMSG_USER_NOT_TADMIN_COMMCELL = 0x23000dbd,
+            MSG_GUIMSG_MULTI_PUTBACK_FILE_ACTIVITY = 0x23000de2,
+            MSG_GUIMSG_MULTI_PUTBACK_FOLDER_ACTIVITY = 0x23000de3,
+            MSG_GUIMSG_PUTBACK_FILE_ACTIVITY = 0x23000de4,
+            MSG_GUIMSG_PUTBACK_FOLDER_ACTIVITY = 0x23000de5,
+            MSG_GUIMSG_PUTBACK_FILE_ACTIVITY_DIGEST = 0x23000ded,
+            MSG_GUIMSG_PUTBACK_FOLDER_ACTIVITY_DIGEST = 0x23000dee,
+            MSG_GUIMSG_EMAILTEMPLATE_ERROR_TEMPLATE_NOT_FOUND = 0x23000e33,
+            MSG_GUIMSG_INVALID_OPERATION_RULE_ENTITY = 0x23000e47,
+            MSG_GUIMSG_CLIENT_LOCK_NOT_ENABLED_FOR_COMPANY = 0x23000e48,
+            MSG_GUIMSG_COMPANY_LOCK_FAILED = 0x23000e49,
+            MSG_GUIMSG_USER_CANNOT_LOCK_COMMCELL = 0x23000e4a,
+            MSG_GUIMSG_EMAILTEMPLATE_ERROR_DUPLICATE_NAME = 0x23000e73,
+            MSG_GUIMSG_EMAILTEMPLATE_ERROR_TYPE_NOT_PROVIDED = 0x23000e74,
+            MSG_GUIMSG_ERROR_CRASH = 0x23000e75,
+            MSG_GUIMSG_RECORD_NOT_FOUND = 0x23000e76,
+            MSG_GUIMSG_REGION_DUPLICATE_FOUND = 0x23000eac,
+            MSG_GUIMSG_REGION_NOT_FOUND = 0x23000ead,
+            MSG_GUIMSG_MA_PACKAGES_MISSING = 0x23000ec1,
+            /// <summary>
+            /// This value, 0x230007f2, is lower than the entries around it. Lookups must go by
+            /// value, not by position.
+            /// </summary>
+            MSG_GUIMSG_CERTIFICATE_NO_USER_RIGHTS = 0x230007f2,
+            MSG_GUIMSG_REGION_NAME_DUPLICATE_FOUND = 0x23000ec2,
+            MSG_GUIMSG_FAILED_DISABLE_SNAP_ADDON_PLAN = 0x23000ec6,
+            MSG_GUIMSG_CI_SETUP_FAILED_PLAN_MISSING = 0x23000eda,
+            MSG_GUIMSG_POLICY_ADD_DELETE_SCHEDULE_NOT_ALLOWED = 0x23000ee0,
+            MSG_GUIMSG_POLICY_ASSOCIATION_MODIFICATION_NOT_ALLOWED = 0x23000ee1,
+            MSG_GUIMSG_POLICY_PATTERN_MODIFICATION_NOT_ALLOWED = 0x23000ee2,
+            MSG_GUIMSG_FREQ_TYPE_NOT_SUPPORTED_FOR_SYSTEM_SCHEDULE = 0x23000f66,
+            MSG_GUIMSG_POLICY_BACKUPTYPE_MODIFICATION_NOT_ALLOWED = 0x23000f88,
+            /// <summary>
+            /// The alert token codes use a separate 0x4a high byte, so they can never collide with
+            /// the 0x23 message codes above.
+            /// </summary>
+            MSG_ALERT_TOKEN_DATETIME = 0x4a000007,
+            MSG_ALERT_TOKEN_USER_NAME = 0x4a0000b7,
+            MSG_ALERT_TOKEN_USER_ID = 0x4a0004db,
+            MSG_ALERT_TOKEN_ENTITY_NAME = 0x4a0004ef,
+            MSG_ALERT_TOKEN_ENTITY_TYPE = 0x4a0004f0,
+            MSG_ALERT_TOKEN_OPERATION_DATA = 0x4a0004f1,
+            MSG_ALERT_TOKEN_ADMIN_URL = 0x4a0004f5,
+            MSG_ALERT_TOKEN_BROWSE_URL = 0x4a0004f6,
+            MSG_ALERT_MESSAGE_SHARE_FILEINFO = 0x4a000502,
+            MSG_ALERT_TOKEN_SHARE_FILEINFO = 0x4a000503,
+            MSG_ALERT_MESSAGE_SHARE_SUBJECT = 0x4a000506,
+            MSG_ALERT_MESSAGE_SHARE_SUMMARY = 0x4a000507,
+            MSG_ALERT_TOKEN_ACTIVITY = 0x4a00050d,
+            MSG_ALERT_TOKEN_ACTIVITY_NAME = 0x4a00050e,
+            MSG_ALERT_TOKEN_DIGEST_INFO = 0x4a00050f,
+            MSG_ALERT_TOKEN_ENTITY_GUID = 0x4a000510,
+            MSG_ALERT_TOKEN_FILE_ACTIVITY = 0x4a000511,
+            MSG_ALERT_TOKEN_FILERFOLDER_NAME = 0x4a000512,
+            MSG_ALERT_TOKEN_OLD_FILENAME = 0x4a000513,
+            MSG_ALERT_TOKEN_OPERATION_DATA_BODY = 0x4a000514,
+            MSG_ALERT_TOKEN_SHARE_NAME = 0x4a000515,
+            MSG_ALERT_TOKEN_SHARE_ID = 0x4a000517,
+            MSG_ALERT_TOKEN_SHARE_NOTIFICATION_WIDTH = 0x4a000518,
+            /// <summary>
+            /// VERSION_GUID, 0x4a000566, is declared before DETECTED_TIME_EPOCH, 0x4a000565, so the
+            /// declared order is not ascending here either.
+            /// </summary>
+            MSG_ALERT_TOKEN_VERSION_GUID = 0x4a000566,
+            MSG_ALERT_TOKEN_DETECTED_TIME_EPOCH = 0x4a000565,
+            MSG_GUIAUDIT_OPS_CHANGE_REFCOPY_ASSOCIATION_CHANGE = 0x54000173,
+            MSG_GUIAUDIT_OPS_REPORT_SEARCH_ANALYTIC_ENGINE = 0x54000244,
+            MSG_GUIAUDIT_PARAMS_CLIENT_NAME = 0x550000ca,
+            MSG_GUIAUDIT_PARAMS_APPLICATION_TYPE = 0x550000ce,
+            MSG_GUIAUDIT_PARAMS_INSTANCE_NAME = 0x550000cf,
+            MSG_GUIAUDIT_PARAMS_BACKUP_SET = 0x550000d0,
+            MSG_GUIAUDIT_PARAMS_SUBCLIENT_NAME = 0x550000d3,
+            MSG_GUIAUDIT_PARAMS_USER_GROUP = 0x550000d6,
+            MSG_GUIAUDIT_PARAMS_CLIENT_GROUP_NAME = 0x550000de,
+            MSG_GUIAUDIT_PARAMS_DISABLE_REPORT_SEARCH_ANALYTIC_ENGINE = 0x5500062c,
+            MSG_GUIAUDIT_PARAMS_ENABLE_REPORT_SEARCH_ANALYTIC_ENGINE = 0x5500062d,
+            MSG_GUIAUDIT_PARAMS_REGION_NAME = 0x550006cd,
+            MSG_GUIAUDIT_OPS_CHANGE_REGION_PROPS = 0x54000284,
+            MSG_GUIAUDIT_PARAMS_REPORT_SEARCH_ANALYTIC_ENGINE_CHANGE = 0x5500062e,
+            MSG_GUIAUDIT_PARAMS_REPORT_SEARCH_SYNC = 0x5500062f,
+            MSG_GUIAUDIT_PARAMS_DM2_LOGOUT = 0x5500066e,
+            MSG_GUIAUDIT_PARAMS_WEBCONSOLE_LOGIN_FAILURE = 0x5500066f,
+            /// <summary>
+            /// This name has the same value, 0x230005c0, as MSG_TASK_SAS_FAILED. Both names compare
+            /// equal. Enum.ToString and Enum.GetName on that value may return either name, so do
+            /// not rely on the name text for this code.
+            /// </summary>
+            MSG_GUIMSG_TASK_SAS_FAILED = 0x230005c0,
+            MSG_GUIAUDIT_PARAMS_WEBCONSOLE_LOGIN_SUCCESS = 0x55000670,
+            /// <summary>
+            /// This value, 0x230007ff, lies below the neighbouring 0x2300116f and 0x23001170 codes.
+            /// Values here were not assigned in declaration order.
+            /// </summary>
+            MSG_GUIMSG_TASK_SAS_FOR_ADMIN_ONLY = 0x230007ff,
+            MSG_GUIMSG_RPO_SCHEDULE_DELETE_NOT_ALLOWED = 0x23001170,
+            MSG_GUIMSG_CANNOT_DELETE_ALL_SCHEDULES_FOR_POLICY = 0x2300116f,
+            MSG_GUIAUDIT_OPS_CREATE_REPLICATION_GROUP = 0x540002a0,
+            MSG_GUIAUDIT_PARAMS_REPLICATION_GROUP_CREATE = 0x550006fe,
+            MSG_GUIMSG_NO_PERMISSION = 0x23000cd7,
+            MSG_GUIMSG_HOURS = 0x230011dc,
+            MSG_GUIMSG_MINUTES = 0x230011dc,
+            MSG_GUIMSG_POLICY_CONTINUOUS_MODIFICATION_NOT_ALLOWED = 0x230011e2,
+            MSG_GUIMSG_POLICY_DAILY_MODIFICATION_NOT_ALLOWED = 0x230011e3,
+            MSG_GUIMSG_POLICY_OTHERS_MODIFICATION_NOT_ALLOWED = 0x230011e4,
+            MSG_GUIMSG_MONGODB_AUTH_ERROR = 0x23001222,
+            MSG_GUIMSG_MONGODB_CONN_TIMEOUT_ERROR = 0x23001223,
+            MSG_GUIMSG_MONGODB_CONN_FAILURE_ERROR = 0x23001224,
+            MSG_GUIMSG_MONGODB_CONFIG_ERROR = 0x23001225,
+            MSG_GUIMSG_GLOBAL_WEBCONSOLE_DISABLE_ALL = 0x2300120f,
+            MSG_GUIMSG_GLOBAL_WEBCONSOLE_DISABLE_PRIMARY = 0x23001210,
+            MSG_GUIMSG_SERVICECOMMCELL_GLOBAL_WEBCONSOLE_STATUC_SERVICEPACK = 0x23001211,
+            MSG_GUIAUDIT_OPS_CLOUDSERVICE_LINKING = 0x540002c1,
+            MSG_GUIAUDIT_PARAMS_CLOUDSERVICE_LINKING = 0x5500074d,
+        }
+        /// <summary>
+        /// Codes for cloud, index directory, node and HAC service setup. They share the 0x23 high
+        /// byte with CV_MSGS, but they are a distinct enum type, so a cast is needed to compare
+        /// them with CV_MSGS members.
+        /// </summary>
+        public enum DM2_MSGS
+        {
+            CLOUD_CREATION_FAILED = 0x23000cf7,
+            CLOUD_DELETE_FAILED = 0x23000cf8,
+            CLOUD_NOT_EXISTS = 0x23000cfe,
+            DEFAULT_ERROR_MESSAGE = 0x23000cff,
+            CLOUD_NAME_ALREADY_EXISTS = 0x23000d9a,
+            PORTNO_ALREADY_INUSE = 0x23000d9b,
+            INDEX_DIRECTORY_INVALID_DRIVE = 0x23000d9c,
+            INDEX_DIRECTORY_INVALID_PATH = 0x23000d9d,
+            INDEX_DIRECTORY_ROOT_DRIVE = 0x23000dfc,
+            NODE_INSUFFICIENT_MEMORY = 0x23000dfd,
+            SERVICE_START_FAILED = 0x23000e26,
+            SERVICE_STOP_FAILED = 0x23000e27,
+            NODE_CLIENT_UNREACHABLE = 0x23000e28,
+            NO_USER_PERMISSION_ON_CLOUD = 0x23000e2b,
+            INDEX_DIRECTORY_UNC_PATH = 0x23000e2c,
+            NODE_AVAILABLE_MEMORY_LIMIT = 0x23000e2d,
+            EMPTY_AUTH_CODE = 0x23000e4c,
+            INVALID_AUTH_CODE = 0x23000e4d,
+            /// <summary>
+            /// DATA_PORTNO_INUSE, 0x23000f33, precedes ELECTION_PORTNO_INUSE, 0x23000f34,
+            /// numerically even though it is declared after it.
+            /// </summary>
+            HAC_ELECTION_PORTNO_INUSE = 0x23000f34,
+            HAC_DATA_PORTNO_INUSE = 0x23000f33,
+            HAC_LISTINER_PORTNO_INUSE = 0x23000f35,
+            HAC_SERVICE_START_FAILED = 0x23000f4c,
+            HAC_SERVICE_STOP_FAILED = 0x23000f4d
+        }
+        /// <summary>
+        /// Only two login codes are defined. Their values, 0x23000100 and 0x23000777, are not
+        /// adjacent, so nothing may assume a contiguous range.
+        /// </summary>
+        public enum LOGIN_MSGS
+        {
+            GUIMSG_USERLOGGED_ERR = 0x23000100,
+            GUIMSG_USERLOGGED_ON_INFORMATION = 0x23000777
+        }
+        /// <summary>
+        /// The two codes, 0x230009c0 and 0x230009ec, are not adjacent, so no range check can cover
+        /// this enum.
+        /// </summary>
+        public enum USER_GROUP_OPERATION_MSGS
+        {
+            GUIMSG_USER_ALREADY_EXISTS = 0x230009c0,
+            GUI_MSG_USERGROUP_ALREADY_EXISTS = 0x230009ec
+        }
+        /// <summary>
+        /// SC_UNKNOWNEXCEPTION uses the 0x04 high byte, like MSG_SIM_INVALID_ARG_COMBO in CV_MSGS.
+        /// All the VSA codes use 0x5b.
+        /// </summary>
+        public enum VS_MSGS
+        {
+            SC_UNKNOWNEXCEPTION = 0x04000094,
+            /// <summary>
+            /// The hex letters are written in mixed case, as in 0x5B00005E and 0x5b00005f. This has
+            /// no effect on the value. The VSA codes run contiguously from 0x5b00005e to
+            /// 0x5b00006e.
+            /// </summary>
+            VSA_PLUGIN_ALREADY_EXISTS = 0x5B00005E,
+            VSA_PLUGIN_REGISTER_ERROR = 0x5b00005f,
+            VSA_PLUGIN_NOT_EXISTS = 0x5b000060,
+            VSA_PLUGIN_UNREGISTER_ERROR = 0x5B000061,
+            VSA_PLUGIN_INVALID_OPERATION = 0x5B000062,
+            VSA_PLUGIN_OPERATION_ERROR = 0x5B000063,
+            /// <summary>
+            /// The VM operation failures start at 0x5b000064, directly after the plugin codes, and
+            /// continue without gaps up to RECONFIG at 0x5b00006e.
+            /// </summary>
+            VSA_POWER_ON_VM_FAILED = 0x5B000064,
+            VSA_POWER_OFF_VM_FAILED = 0x5B000065,
+            VSA_CLONE_VM_FAILED = 0x5b000066,
+            VSA_DELETE_VM_FAILED = 0x5b000067,
+            VSA_SUSPEND_VM_FAILED = 0x5b000068,
+            VSA_CUSTOMIZE_VM_FAILED = 0x5b000069,
+            VSA_NO_SNAPSHOT_FOUND = 0x5b00006a,
+            VSA_SNAPSHOT_VM_FAILED = 0x5b00006b,
+            VSA_REVERT_SNAP_VM_FAILED = 0x5b00006c,
+            VSA_DELETE_SNAP_VM_FAILED = 0x5b00006d,
+            VSA_RECONFIG_VM_FAILED = 0x5b00006e,
+        }
+    }
+}
