@@ -144,6 +144,9 @@ namespace AppMgrCppSharp
 
     class Util
     {
+       internal const string GetCVAppMgrNixDllName = "libCVAppMgrExtern.so";
+       internal const string GetCVAppMgrWinDllName = "..\\Base\\CVAppMgrExtern.dll";
+
        /// <summary>
        /// Decides which of each pair of imports is used. Every platform other than Windows goes to
        /// the .so import.
