@@ -259,7 +259,7 @@ namespace AppMgrCppSharp
             int ret;
             var retBuffer = new StringBuilder("");
             retBuffer.EnsureCapacity(1024);
-            uint defaultSize = (uint)retBuffer.Length;
+            uint defaultSize = (uint)retBuffer.Capacity;
             ret = encryptStrong(r_szPassword, retBuffer, ref defaultSize);
             encPwd = retBuffer.ToString();
             return ret;
