@@ -40,7 +40,7 @@ namespace AppMgrCppSharp
         /// <summary>
         /// Calls a stateless native function, so no native object is created or kept by this class.
         /// </summary>
-        public int GetModifiedFileList2(string xmlStr, ref string errorString)
+        public int GetModifiedFileList2(ref string xmlStr, ref string errorString)
         {
             IntPtr tempretVal = new IntPtr();
             uint outputSize = 0;
@@ -57,8 +57,6 @@ namespace AppMgrCppSharp
                 tempretVal = CollectChangedFiles_Nix.collectChangedFiles_getModifiedFileList2(byteXmlStr, ref outputSize, ref retVal);
             }
 
-            // The result is copied into the local parameter only, so neither the caller's xmlStr
-            // nor errorString receives it.
             xmlStr = Util.UTF8PtrToManagedStr(tempretVal, outputSize);
 
             if (Util.IsWindows()) {

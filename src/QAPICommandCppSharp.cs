@@ -83,12 +83,12 @@ namespace AppMgrCppSharp
             uint out_size = 0;
             byte[] xmlByteArray = Util.ManagedStrToUTF8ByteArray(iXmlStr);
 
-            // Calls the same native entry point as handleQAPIReq.
+            // Calls the service variant of the native entry point.
             if (Util.IsWindows())
-                out_str = QAPICommand_Win.QAPICommandExecuteQAPI(pInfoxmlStr, xmlByteArray,
+                out_str = QAPICommand_Win.QAPICommandExecuteQAPI_Service(pInfoxmlStr, xmlByteArray,
                                                         ref out_size, ref retval);
             else
-                out_str = QAPICommand_Nix.QAPICommandExecuteQAPI(pInfoxmlStr, xmlByteArray,
+                out_str = QAPICommand_Nix.QAPICommandExecuteQAPI_Service(pInfoxmlStr, xmlByteArray,
                                                     ref out_size, ref retval);
 
             // The response is copied before its native buffer is released below.

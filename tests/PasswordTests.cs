@@ -84,6 +84,9 @@ namespace AppMgrCppSharp.Tests
             Assert.NotEqual(0u, key);
             Assert.Equal(1, password.validateEncryptKey(key));
             Assert.Equal(0, password.validateEncryptKey(0));
+            uint size = 0;
+            Assert.Equal(1, password.networkEncrypt("netz", "", ref size, key));
+            Assert.Equal(0, password.networkEncrypt("netz", "", ref size, 0));
         }
 
         [Fact]
