@@ -259,6 +259,8 @@ EXPORT int SendMQInitializerMessage(uint32_t clientId, int subscriptionType)
 EXPORT void getMonitoringPolicyContentsFirstpath(char* path, uint32_t monitoringPolicyId)
 {
     std::string contents;
-    if (Ini().get("MonitoringPolicy " + std::to_string(monitoringPolicyId), "contents", contents))
-        copyOut(split(contents, ';').empty() ? "" : split(contents, ';')[0], path, 8192);
+    if (!Ini().get("MonitoringPolicy " + std::to_string(monitoringPolicyId), "contents", contents))
+        return;
+    std::vector<std::string> paths = split(contents, ';');
+    copyOut(paths.empty() ? "" : paths[0], path, 8192);
 }
