@@ -63,11 +63,13 @@ int Ini::find(const std::string& section, const std::string& key, int* sectionEn
 
 bool Ini::get(const std::string& section, const std::string& key, std::string& value) const
 {
-    int end, i = find(section, key, &end);
-    if (i < 0 || lines[i].find('=') == std::string::npos)
-        return false;
-    value = trim(lines[i].substr(lines[i].find('=') + 1));
-    return true;
+    for (const auto& entry : entries(section))
+        if (entry.first == key)
+        {
+            value = entry.second;
+            return true;
+        }
+    return false;
 }
 
 std::vector<std::pair<std::string, std::string>> Ini::entries(const std::string& section) const
