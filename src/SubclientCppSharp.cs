@@ -326,13 +326,12 @@ namespace AppMgrCppSharp
             int status = -1;
 
             Byte[] inputBytes = Util.ManagedStrToUTF8ByteArray(xmlStr);
-            // Unlike the service variant, there is no GC.KeepAlive after this call. The only thing
-            // keeping this object alive during the call is the handle argument and the later use
-            // of this method's own locals.
             if(Util.IsWindows())
 				outputPtr = XMLHandler_Win.xmlHandlerHandleXMLRequest(m_XMLHandler, userId, localeId, messageType, inputBytes, errorStr, errorStrSize, xmlFeature, ref outputSize, ref status);
 			else
 				outputPtr = XMLHandler_Nix.xmlHandlerHandleXMLRequest(m_XMLHandler, userId, localeId, messageType, inputBytes, errorStr, errorStrSize, xmlFeature, ref outputSize, ref status);
+
+            GC.KeepAlive(this);
 
             // Same order as the service variant: copy the reply first, then release it, then read
             // the error text.

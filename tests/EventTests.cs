@@ -30,6 +30,7 @@ namespace AppMgrCppSharp.Tests
             StandIn.Write(
                 "[Locales]\nen_US=0\nde_DE=1\nfr_FR=2\n" +
                 "[Messages 0]\n0x2300000c=Operation failed on %1: %2\n0x23000318=Unsupported operation\n" +
+                "0x230011dc=every %1 hours\n0x230011dd=every %1 minutes\n" +
                 "[Messages 1]\n0x2300000C=Vorgang auf %1 fehlgeschlagen: %2 (%3)\n");
         }
 
@@ -70,6 +71,15 @@ namespace AppMgrCppSharp.Tests
             var ev = new EVEventCppSharp();
             Assert.Equal("Unsupported operation", Printf(ev, (uint)CV_MSGS.MSG_GUIMSG_UNSUPPORTED_OPERATION, 1));
             Assert.Equal("", Printf(ev, (uint)CV_MSGS.MSG_TASK_OPERATIONUNKNOWN, 1));
+        }
+
+        [Fact]
+        public void MinutesAndHoursHaveTheirOwnTexts()
+        {
+            var ev = new EVEventCppSharp();
+            ev.push(15);
+            Assert.Equal("every 15 minutes", Printf(ev, (uint)CV_MSGS.MSG_GUIMSG_MINUTES, 0));
+            Assert.Equal("every 15 hours", Printf(ev, (uint)CV_MSGS.MSG_GUIMSG_HOURS, 0));
         }
 
         [Fact]
