@@ -1,14 +1,12 @@
 using System;
 using System.Text;
 using System.Runtime.InteropServices;
-using static AppMgrCppSharp.EVEventCppSharp;
-using static AppMgrCppSharp.QAPICommandCppSharp;
 
 namespace AppMgrCppSharp
 {
     public class CVPlatformInfoCppSharp
     {
-        internal class CVPI_PlatformBase_Win
+        internal class CVPlatformInfo_Win
         {
             [DllImport(Util.GetCVAppMgrWinDllName, EntryPoint = "createCVPlatformInfoObj")]
             public static extern IntPtr createCVPlatformInfoObj();
@@ -28,7 +26,7 @@ namespace AppMgrCppSharp
             public static extern int CVPlatformInfoObjDeleteField(IntPtr obj, string sectionName, string fieldName);
         }
 
-        internal class CVPI_PlatformBase_Nix
+        internal class CVPlatformInfo_Nix
         {
             [DllImport(Util.GetCVAppMgrNixDllName, EntryPoint = "createCVPlatformInfoObj")]
             public static extern IntPtr createCVPlatformInfoObj();
@@ -52,11 +50,11 @@ namespace AppMgrCppSharp
         {
             if (Util.IsWindows())
             {
-                m_CVPlatformInfoExtern = CVPI_PlatformBase_Win.createCVPlatformInfoObj();
+                m_CVPlatformInfoExtern = CVPlatformInfo_Win.createCVPlatformInfoObj();
             }
             else
             {
-                m_CVPlatformInfoExtern = CVPI_PlatformBase_Nix.createCVPlatformInfoObj();
+                m_CVPlatformInfoExtern = CVPlatformInfo_Nix.createCVPlatformInfoObj();
             }
         }
 
@@ -64,11 +62,11 @@ namespace AppMgrCppSharp
         {
             if (Util.IsWindows())
             {
-                CVPI_PlatformBase_Win.deleteCVPlatformInfoObj(m_CVPlatformInfoExtern);
+                CVPlatformInfo_Win.deleteCVPlatformInfoObj(m_CVPlatformInfoExtern);
             }
             else
             {
-                CVPI_PlatformBase_Nix.deleteCVPlatformInfoObj(m_CVPlatformInfoExtern);
+                CVPlatformInfo_Nix.deleteCVPlatformInfoObj(m_CVPlatformInfoExtern);
             }
         }
 
@@ -77,11 +75,11 @@ namespace AppMgrCppSharp
             int retVal;
             if (Util.IsWindows())
             {
-                retVal = CVPI_PlatformBase_Win.CVPlatformInfoObjGetLongLong(m_CVPlatformInfoExtern, sectionName, fieldName, ref fieldValue);
+                retVal = CVPlatformInfo_Win.CVPlatformInfoObjGetLongLong(m_CVPlatformInfoExtern, sectionName, fieldName, ref fieldValue);
             }
             else
             {
-                retVal = CVPI_PlatformBase_Nix.CVPlatformInfoObjGetLongLong(m_CVPlatformInfoExtern, sectionName, fieldName, ref fieldValue);
+                retVal = CVPlatformInfo_Nix.CVPlatformInfoObjGetLongLong(m_CVPlatformInfoExtern, sectionName, fieldName, ref fieldValue);
             }
             GC.KeepAlive(this);
             return retVal > 0;
@@ -94,11 +92,11 @@ namespace AppMgrCppSharp
             int retVal;
             if (Util.IsWindows())
             {
-                retVal = CVPI_PlatformBase_Win.CVPlatformInfoObjGetString(m_CVPlatformInfoExtern, sectionName, fieldName, result, ref max_string);
+                retVal = CVPlatformInfo_Win.CVPlatformInfoObjGetString(m_CVPlatformInfoExtern, sectionName, fieldName, result, ref max_string);
             }
             else
             {
-                retVal = CVPI_PlatformBase_Nix.CVPlatformInfoObjGetString(m_CVPlatformInfoExtern, sectionName, fieldName, result, ref max_string);
+                retVal = CVPlatformInfo_Nix.CVPlatformInfoObjGetString(m_CVPlatformInfoExtern, sectionName, fieldName, result, ref max_string);
             }
             GC.KeepAlive(this);
             fieldValue = result.ToString();
@@ -110,11 +108,11 @@ namespace AppMgrCppSharp
             int retVal;
             if (Util.IsWindows())
             {
-                retVal = CVPI_PlatformBase_Win.CVPlatformInfoObjGetNumber(m_CVPlatformInfoExtern, sectionName, fieldName, ref fieldValue);
+                retVal = CVPlatformInfo_Win.CVPlatformInfoObjGetNumber(m_CVPlatformInfoExtern, sectionName, fieldName, ref fieldValue);
             }
             else
             {
-                retVal = CVPI_PlatformBase_Nix.CVPlatformInfoObjGetNumber(m_CVPlatformInfoExtern, sectionName, fieldName, ref fieldValue);
+                retVal = CVPlatformInfo_Nix.CVPlatformInfoObjGetNumber(m_CVPlatformInfoExtern, sectionName, fieldName, ref fieldValue);
             }
             GC.KeepAlive(this);
             return retVal > 0;
@@ -125,11 +123,11 @@ namespace AppMgrCppSharp
             int retVal;
             if (Util.IsWindows())
             {
-                retVal = CVPI_PlatformBase_Win.CVPlatformInfoObjSetNumber(m_CVPlatformInfoExtern, sectionName, fieldName, fieldValue);
+                retVal = CVPlatformInfo_Win.CVPlatformInfoObjSetNumber(m_CVPlatformInfoExtern, sectionName, fieldName, fieldValue);
             }
             else
             {
-                retVal = CVPI_PlatformBase_Nix.CVPlatformInfoObjSetNumber(m_CVPlatformInfoExtern, sectionName, fieldName, fieldValue);
+                retVal = CVPlatformInfo_Nix.CVPlatformInfoObjSetNumber(m_CVPlatformInfoExtern, sectionName, fieldName, fieldValue);
             }
             GC.KeepAlive(this);
             return retVal > 0;
@@ -140,11 +138,11 @@ namespace AppMgrCppSharp
             int retVal;
             if (Util.IsWindows())
             {
-                retVal = CVPI_PlatformBase_Win.CVPlatformInfoObjSetString(m_CVPlatformInfoExtern, sectionName, fieldName, fieldValue);
+                retVal = CVPlatformInfo_Win.CVPlatformInfoObjSetString(m_CVPlatformInfoExtern, sectionName, fieldName, fieldValue);
             }
             else
             {
-                retVal = CVPI_PlatformBase_Nix.CVPlatformInfoObjSetString(m_CVPlatformInfoExtern, sectionName, fieldName, fieldValue);
+                retVal = CVPlatformInfo_Nix.CVPlatformInfoObjSetString(m_CVPlatformInfoExtern, sectionName, fieldName, fieldValue);
             }
             GC.KeepAlive(this);
             return retVal > 0;
@@ -155,11 +153,11 @@ namespace AppMgrCppSharp
             int retVal;
             if (Util.IsWindows())
             {
-                retVal = CVPI_PlatformBase_Win.CVPlatformInfoObjDeleteField(m_CVPlatformInfoExtern, sectionName, fieldName);
+                retVal = CVPlatformInfo_Win.CVPlatformInfoObjDeleteField(m_CVPlatformInfoExtern, sectionName, fieldName);
             }
             else
             {
-                retVal = CVPI_PlatformBase_Nix.CVPlatformInfoObjDeleteField(m_CVPlatformInfoExtern, sectionName, fieldName);
+                retVal = CVPlatformInfo_Nix.CVPlatformInfoObjDeleteField(m_CVPlatformInfoExtern, sectionName, fieldName);
             }
             GC.KeepAlive(this);
             return retVal > 0;
