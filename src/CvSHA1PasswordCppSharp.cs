@@ -55,20 +55,20 @@ namespace AppMgrCppSharp
 
             StringBuilder saltBuffer = new StringBuilder(string.Empty);
             saltBuffer.EnsureCapacity(1024);
-            StringBuilder passwordBytes = new StringBuilder(string.Empty);
-            passwordBytes.EnsureCapacity(1024);
+            StringBuilder hashBuffer = new StringBuilder(string.Empty);
+            hashBuffer.EnsureCapacity(1024);
 
             if (Util.IsWindows())
                 ret = CvSHA1Password_Win.cvSHA1PasswordGenerateSaltAndHashForPassword(m_CvSHA1PasswordExtern, password
-                    , saltBuffer, passwordBytes, ref hashSize, saltBuffer.Capacity, generateSalt == true ? 1 : 0, passwordVersion) > 0;
+                    , saltBuffer, hashBuffer, ref hashSize, saltBuffer.Capacity, generateSalt == true ? 1 : 0, passwordVersion) > 0;
             else
                 ret = CvSHA1Password_Nix.cvSHA1PasswordGenerateSaltAndHashForPassword(m_CvSHA1PasswordExtern, password
-                , saltBuffer, passwordBytes, ref hashSize, saltBuffer.Capacity, generateSalt == true ? 1 : 0, passwordVersion) > 0;
+                , saltBuffer, hashBuffer, ref hashSize, saltBuffer.Capacity, generateSalt == true ? 1 : 0, passwordVersion) > 0;
             GC.KeepAlive(this);
             if (ret)
             {
                 salt = saltBuffer.ToString();
-                hashBytes = passwordBytes.ToString();
+                hashBytes = hashBuffer.ToString();
             }
             return ret;
         }
