@@ -180,11 +180,11 @@ namespace AppMgrCppSharp
 
             if (Util.IsWindows())
             {
-                retVal = CVClient_Win.cvClientGetShortName(m_CVClientExtern, temp, (uint)size);
+                retVal = CVClient_Win.cvClientGetShortName(m_CVClientExtern, temp, size);
             }
             else
             {
-                retVal = CVClient_Nix.cvClientGetShortName(m_CVClientExtern, temp, (uint)size);
+                retVal = CVClient_Nix.cvClientGetShortName(m_CVClientExtern, temp, size);
             }
 
             // The output is assigned whatever the return code is. On failure the caller gets the
@@ -204,9 +204,9 @@ namespace AppMgrCppSharp
             int retVal;
 
             if (Util.IsWindows())
-                retVal = CVClient_Win.cvClientGetName(m_CVClientExtern, temp, (uint)size);
+                retVal = CVClient_Win.cvClientGetName(m_CVClientExtern, temp, size);
             else
-                retVal = CVClient_Nix.cvClientGetName(m_CVClientExtern, temp, (uint)size);
+                retVal = CVClient_Nix.cvClientGetName(m_CVClientExtern, temp, size);
             // The name is echoed to standard output on every call.
             Console.WriteLine("[Managed] Get Name is {0}", temp.ToString());
             name = temp.ToString();
@@ -224,9 +224,9 @@ namespace AppMgrCppSharp
             int retVal;
 
             if (Util.IsWindows())
-                retVal = CVClient_Win.cvClientGetDisplayName(m_CVClientExtern, temp, (uint)size);
+                retVal = CVClient_Win.cvClientGetDisplayName(m_CVClientExtern, temp, size);
             else
-                retVal = CVClient_Nix.cvClientGetDisplayName(m_CVClientExtern, temp, (uint)size);
+                retVal = CVClient_Nix.cvClientGetDisplayName(m_CVClientExtern, temp, size);
             Console.WriteLine("[Managed] Get Display Name is {0}", temp.ToString());
             displayName = temp.ToString();
 
@@ -243,9 +243,9 @@ namespace AppMgrCppSharp
             int retVal;
 
             if (Util.IsWindows())
-                retVal = CVClient_Win.cvClientGetNetworkHostname(m_CVClientExtern, temp, (uint)size);
+                retVal = CVClient_Win.cvClientGetNetworkHostname(m_CVClientExtern, temp, size);
             else
-                retVal = CVClient_Nix.cvClientGetNetworkHostname(m_CVClientExtern, temp, (uint)size);
+                retVal = CVClient_Nix.cvClientGetNetworkHostname(m_CVClientExtern, temp, size);
 
             networkHostName = temp.ToString();
 
@@ -265,9 +265,9 @@ namespace AppMgrCppSharp
             int retVal;
 
             if (Util.IsWindows())
-                retVal = CVClient_Win.cvClientGetNetworkHostnameMangled(m_CVClientExtern, temp, (uint)size);
+                retVal = CVClient_Win.cvClientGetNetworkHostnameMangled(m_CVClientExtern, temp, size);
             else
-                retVal = CVClient_Nix.cvClientGetNetworkHostnameMangled(m_CVClientExtern, temp, (uint)size);
+                retVal = CVClient_Nix.cvClientGetNetworkHostnameMangled(m_CVClientExtern, temp, size);
 
             networkHostNameMangled = temp.ToString();
 
@@ -285,9 +285,9 @@ namespace AppMgrCppSharp
             int retVal;
 
             if (Util.IsWindows())
-                retVal = CVClient_Win.cvClientGetCSHostname(m_CVClientExtern, temp, (uint)size);
+                retVal = CVClient_Win.cvClientGetCSHostname(m_CVClientExtern, temp, size);
             else
-                retVal = CVClient_Nix.cvClientGetCSHostname(m_CVClientExtern, temp, (uint)size);
+                retVal = CVClient_Nix.cvClientGetCSHostname(m_CVClientExtern, temp, size);
 
             csHostName = temp.ToString();
 
@@ -320,9 +320,9 @@ namespace AppMgrCppSharp
             int retVal;
 
             if (Util.IsWindows())
-                retVal = CVClient_Win.cvClientGetClientDescription(m_CVClientExtern, temp, (uint)size);
+                retVal = CVClient_Win.cvClientGetClientDescription(m_CVClientExtern, temp, size);
             else
-                retVal = CVClient_Nix.cvClientGetClientDescription(m_CVClientExtern, temp, (uint)size);
+                retVal = CVClient_Nix.cvClientGetClientDescription(m_CVClientExtern, temp, size);
 
             clientDescription = temp.ToString();
 
@@ -340,9 +340,9 @@ namespace AppMgrCppSharp
             int retVal;
 
             if (Util.IsWindows())
-                retVal = CVClient_Win.cvClientGetJobResultDirectory(m_CVClientExtern, temp, (uint)size);
+                retVal = CVClient_Win.cvClientGetJobResultDirectory(m_CVClientExtern, temp, size);
             else
-                retVal = CVClient_Nix.cvClientGetJobResultDirectory(m_CVClientExtern, temp, (uint)size);
+                retVal = CVClient_Nix.cvClientGetJobResultDirectory(m_CVClientExtern, temp, size);
 
             resultDirectory = temp.ToString();
 
@@ -364,9 +364,9 @@ namespace AppMgrCppSharp
             int retVal;
 
             if (Util.IsWindows())
-                retVal = CVClient_Win.cvClientGetCSInstallDirectory(m_CVClientExtern, temp, platformType, (uint)size);
+                retVal = CVClient_Win.cvClientGetCSInstallDirectory(m_CVClientExtern, temp, platformType, size);
             else
-                retVal = CVClient_Nix.cvClientGetCSInstallDirectory(m_CVClientExtern, temp, platformType, (uint)size);
+                retVal = CVClient_Nix.cvClientGetCSInstallDirectory(m_CVClientExtern, temp, platformType, size);
 
             installDirectory = temp.ToString();
 
@@ -384,9 +384,9 @@ namespace AppMgrCppSharp
             int retVal;
 
             if (Util.IsWindows())
-                retVal = CVClient_Win.cvClientGetGUIDStr(m_CVClientExtern, temp, (uint)size);
+                retVal = CVClient_Win.cvClientGetGUIDStr(m_CVClientExtern, temp, size);
             else
-                retVal = CVClient_Nix.cvClientGetGUIDStr(m_CVClientExtern, temp, (uint)size);
+                retVal = CVClient_Nix.cvClientGetGUIDStr(m_CVClientExtern, temp, size);
 
             GUIDStr = temp.ToString();
 
@@ -448,7 +448,6 @@ namespace AppMgrCppSharp
 
             if (Util.IsWindows())
             {
-                // Both bindings take the size as UInt32, so size is passed without a cast here.
                 retVal = CVClient_Win.GetNetHostName(temp, size);
             }
             else
@@ -602,9 +601,9 @@ namespace AppMgrCppSharp
             int retVal;
 
             if (Util.IsWindows())
-                retVal = CVClient_Win.cvClientGetCommCellName(m_CVClientExtern, temp, (uint)size);
+                retVal = CVClient_Win.cvClientGetCommCellName(m_CVClientExtern, temp, size);
             else
-                retVal = CVClient_Nix.cvClientGetCommCellName(m_CVClientExtern, temp, (uint)size);
+                retVal = CVClient_Nix.cvClientGetCommCellName(m_CVClientExtern, temp, size);
             // The CommCell name is echoed to standard output on every call. The buffer is 256
             // characters, as for the other name fields.
             Console.WriteLine("[Managed] Get Commcell Name is {0}", temp.ToString());
@@ -639,101 +638,101 @@ namespace AppMgrCppSharp
         {
             const String cvclient_lib = "libCVAppMgrExtern.so";
 
-            [DllImport("" + cvclient_lib)]
+            [DllImport(cvclient_lib)]
             public static extern IntPtr createCVClientObjectWithClientId(UInt32 id);
 
-            [DllImport("" + cvclient_lib)]
+            [DllImport(cvclient_lib)]
             public static extern IntPtr createCVClientObjectWithCommCellIdAndClientId(UInt32 ccid, UInt32 id);
 
-            [DllImport("" + cvclient_lib)]
+            [DllImport(cvclient_lib)]
             public static extern IntPtr createCVClientObjectWithClientNameAndNetHostName(String name, int bNetHostName);
 
-            [DllImport("" + cvclient_lib)]
+            [DllImport(cvclient_lib)]
             public static extern IntPtr createCVClientObjectWithCommCellIdClientNameAndNetHostName(UInt32 ccid, String name, int bNetHostName);
 
-            [DllImport("" + cvclient_lib)]
+            [DllImport(cvclient_lib)]
             public static extern void deleteCVClientObject(IntPtr clientPtr);
 
-            [DllImport("" + cvclient_lib)]
+            [DllImport(cvclient_lib)]
             public static extern void deleteCVClientOutput(IntPtr outputPtr);
 
-            [DllImport("" + cvclient_lib)]
+            [DllImport(cvclient_lib)]
             public static extern int cvClientGetClientId(IntPtr clientPtr, ref UInt32 clientId);
 
-            [DllImport("" + cvclient_lib)]
+            [DllImport(cvclient_lib)]
             public static extern int cvClientGetCommCellId(IntPtr clientPtr, ref UInt32 commCellId);
 
-            [DllImport("" + cvclient_lib)]
+            [DllImport(cvclient_lib)]
             public static extern int cvClientGetOperatingSystemId(IntPtr clientPtr, ref int osId);
 
-            [DllImport("" + cvclient_lib)]
+            [DllImport(cvclient_lib)]
             public static extern int cvClientGetStatus(IntPtr clientPtr, ref UInt32 status);
 
-            [DllImport("" + cvclient_lib)]
+            [DllImport(cvclient_lib)]
             public static extern int cvClientGetShortName(IntPtr clientPtr, StringBuilder shortName, UInt32 size);
 
-            [DllImport("" + cvclient_lib)]
+            [DllImport(cvclient_lib)]
             public static extern int cvClientGetName(IntPtr clientPtr, StringBuilder name, UInt32 size);
 
-            [DllImport("" + cvclient_lib)]
+            [DllImport(cvclient_lib)]
             public static extern int cvClientGetDisplayName(IntPtr clientPtr, StringBuilder name, UInt32 size);
 
-            [DllImport("" + cvclient_lib)]
+            [DllImport(cvclient_lib)]
             public static extern int cvClientGetNetworkHostname(IntPtr clientPtr, StringBuilder networkHostName, UInt32 size);
 
-            [DllImport("" + cvclient_lib)]
+            [DllImport(cvclient_lib)]
             public static extern int cvClientGetNetworkHostnameMangled(IntPtr clientPtr, StringBuilder networkHostNameMangled, UInt32 size);
 
-            [DllImport("" + cvclient_lib)]
+            [DllImport(cvclient_lib)]
             public static extern int cvClientGetCSHostname(IntPtr clientPtr, StringBuilder csHostName, UInt32 size);
 
-            [DllImport("" + cvclient_lib)]
+            [DllImport(cvclient_lib)]
             public static extern int cvClientGetReleaseId(IntPtr clientPtr, ref UInt32 releaseId);
 
-            [DllImport("" + cvclient_lib)]
+            [DllImport(cvclient_lib)]
             public static extern int cvClientGetClientDescription(IntPtr clientPtr, StringBuilder description, UInt32 size);
 
-            [DllImport("" + cvclient_lib)]
+            [DllImport(cvclient_lib)]
             public static extern int cvClientGetJobResultDirectory(IntPtr clientPtr, StringBuilder jobResultDirectory, UInt32 size);
 
-            [DllImport("" + cvclient_lib)]
+            [DllImport(cvclient_lib)]
             public static extern int cvClientGetCSInstallDirectory(IntPtr clientPtr, StringBuilder installDirectory, int platformType, UInt32 size);
 
-            [DllImport("" + cvclient_lib)]
+            [DllImport(cvclient_lib)]
             public static extern int cvClientGetGUIDStr(IntPtr clientPtr, StringBuilder GUIDStr, UInt32 size);
 
-            [DllImport("" + cvclient_lib)]
+            [DllImport(cvclient_lib)]
             public static extern IntPtr SendADContentDiscoveryMessage(UInt32 clientId, byte[] path, ref UInt32 outputSize);
 
-            [DllImport("" + cvclient_lib)]
+            [DllImport(cvclient_lib)]
             public static extern int getLocalClientId(ref UInt32 clientId);
 
-            [DllImport("" + cvclient_lib)]
+            [DllImport(cvclient_lib)]
             public static extern int getIsDeleted(IntPtr clientPtr, ref int isDeleted);
 
-            [DllImport("" + cvclient_lib)]
+            [DllImport(cvclient_lib)]
             public static extern int SendMQInitializerMessage(UInt32 clientId, int subscriptionType);
 
-            [DllImport("" + cvclient_lib)]
+            [DllImport(cvclient_lib)]
             public static extern int GetNetHostName(StringBuilder netHostName, UInt32 size);
 
-            [DllImport("" + cvclient_lib)]
+            [DllImport(cvclient_lib)]
             public static extern void onDemandDataIndexing(String inputString, String monitoringPolicyName, String fileName, String clientName, int encodedInputString, ref int errorCode);
 
-            [DllImport("" + cvclient_lib)]
+            [DllImport(cvclient_lib)]
             public static extern void getMonitoringPolicyContentsFirstpath(StringBuilder path, UInt32 monitoringPolicyId);
 
-            [DllImport("" + cvclient_lib)]
+            [DllImport(cvclient_lib)]
             public static extern IntPtr indexCollectedDataCVS(UInt32 clientId, StringBuilder xmlStr, UInt32 flags, int timeoutSec, ref UInt32 outputSize);
 
             /// <summary>
             /// The entry point is named explicitly, so the managed method name can change without
             /// breaking the binding.
             /// </summary>
-            [DllImport("" + cvclient_lib, EntryPoint = "ProcessCachedFiles")]
+            [DllImport(cvclient_lib, EntryPoint = "ProcessCachedFiles")]
             public static extern int ProcessCachedFiles(string requestId);
 
-            [DllImport("" + cvclient_lib)]
+            [DllImport(cvclient_lib)]
             public static extern int cvClientGetCommCellName(IntPtr clientPtr, StringBuilder commcellName, UInt32 size);
         }
 
@@ -745,101 +744,101 @@ namespace AppMgrCppSharp
             /// </summary>
             const String cvclient_lib = "..\\Base\\CVAppMgrExtern.dll";
 
-            [DllImport("" + cvclient_lib)]
+            [DllImport(cvclient_lib)]
             public static extern IntPtr createCVClientObjectWithClientId(UInt32 id);
 
-            [DllImport("" + cvclient_lib)]
+            [DllImport(cvclient_lib)]
             public static extern IntPtr createCVClientObjectWithCommCellIdAndClientId(UInt32 ccid, UInt32 id);
 
-            [DllImport("" + cvclient_lib)]
+            [DllImport(cvclient_lib)]
             public static extern IntPtr createCVClientObjectWithClientNameAndNetHostName(String name, int bNetHostName);
 
-            [DllImport("" + cvclient_lib)]
+            [DllImport(cvclient_lib)]
             public static extern IntPtr createCVClientObjectWithCommCellIdClientNameAndNetHostName(UInt32 ccid, String name, int bNetHostName);
 
-            [DllImport("" + cvclient_lib)]
+            [DllImport(cvclient_lib)]
             public static extern void deleteCVClientObject(IntPtr clientPtr);
 
-            [DllImport("" + cvclient_lib)]
+            [DllImport(cvclient_lib)]
             public static extern void deleteCVClientOutput(IntPtr outputPtr);
 
-            [DllImport("" + cvclient_lib)]
+            [DllImport(cvclient_lib)]
             public static extern int cvClientGetClientId(IntPtr clientPtr, ref UInt32 clientId);
 
-            [DllImport("" + cvclient_lib)]
+            [DllImport(cvclient_lib)]
             public static extern int cvClientGetCommCellId(IntPtr clientPtr, ref UInt32 commCellId);
 
-            [DllImport("" + cvclient_lib)]
+            [DllImport(cvclient_lib)]
             public static extern int cvClientGetOperatingSystemId(IntPtr clientPtr, ref int osId);
 
-            [DllImport("" + cvclient_lib)]
+            [DllImport(cvclient_lib)]
             public static extern int cvClientGetStatus(IntPtr clientPtr, ref UInt32 status);
 
-            [DllImport("" + cvclient_lib)]
+            [DllImport(cvclient_lib)]
             public static extern int cvClientGetShortName(IntPtr clientPtr, StringBuilder shortName, UInt32 size);
 
-            [DllImport("" + cvclient_lib)]
+            [DllImport(cvclient_lib)]
             public static extern int cvClientGetName(IntPtr clientPtr, StringBuilder name, UInt32 size);
 
-            [DllImport("" + cvclient_lib)]
+            [DllImport(cvclient_lib)]
             public static extern int cvClientGetDisplayName(IntPtr clientPtr, StringBuilder name, UInt32 size);
 
-            [DllImport("" + cvclient_lib)]
+            [DllImport(cvclient_lib)]
             public static extern int cvClientGetNetworkHostname(IntPtr clientPtr, StringBuilder networkHostName, UInt32 size);
 
-            [DllImport("" + cvclient_lib)]
+            [DllImport(cvclient_lib)]
             public static extern int cvClientGetNetworkHostnameMangled(IntPtr clientPtr, StringBuilder networkHostNameMangled, UInt32 size);
 
-            [DllImport("" + cvclient_lib)]
+            [DllImport(cvclient_lib)]
             public static extern int cvClientGetCSHostname(IntPtr clientPtr, StringBuilder csHostName, UInt32 size);
 
-            [DllImport("" + cvclient_lib)]
+            [DllImport(cvclient_lib)]
             public static extern int cvClientGetReleaseId(IntPtr clientPtr, ref UInt32 releaseId);
 
-            [DllImport("" + cvclient_lib)]
+            [DllImport(cvclient_lib)]
             public static extern int cvClientGetClientDescription(IntPtr clientPtr, StringBuilder description, UInt32 size);
 
-            [DllImport("" + cvclient_lib)]
+            [DllImport(cvclient_lib)]
             public static extern int cvClientGetJobResultDirectory(IntPtr clientPtr, StringBuilder jobResultDirectory, UInt32 size);
 
-            [DllImport("" + cvclient_lib)]
+            [DllImport(cvclient_lib)]
             public static extern int cvClientGetCSInstallDirectory(IntPtr clientPtr, StringBuilder installDirectory, int platformType, UInt32 size);
 
-            [DllImport("" + cvclient_lib)]
+            [DllImport(cvclient_lib)]
             public static extern int cvClientGetGUIDStr(IntPtr clientPtr, StringBuilder GUIDStr, UInt32 size);
 
-            [DllImport("" + cvclient_lib)]
+            [DllImport(cvclient_lib)]
             public static extern IntPtr SendADContentDiscoveryMessage(UInt32 clientId, byte[] path, ref UInt32 outputSize);
 
-            [DllImport("" + cvclient_lib)]
+            [DllImport(cvclient_lib)]
             public static extern int getLocalClientId(ref UInt32 clientId);
 
-            [DllImport("" + cvclient_lib)]
+            [DllImport(cvclient_lib)]
             public static extern int getIsDeleted(IntPtr clientPtr, ref int isDeleted);
 
-            [DllImport("" + cvclient_lib)]
+            [DllImport(cvclient_lib)]
             public static extern int SendMQInitializerMessage(UInt32 clientId, int subscriptionType);
 
-            [DllImport("" + cvclient_lib)]
+            [DllImport(cvclient_lib)]
             public static extern int GetNetHostName(StringBuilder netHostName, UInt32 size);
 
-            [DllImport("" + cvclient_lib)]
+            [DllImport(cvclient_lib)]
             public static extern void onDemandDataIndexing(String inputString, String monitoringPolicyName, String fileName, String clientName, int encodedInputString, ref int errorCode);
 
-            [DllImport("" + cvclient_lib)]
+            [DllImport(cvclient_lib)]
             public static extern void getMonitoringPolicyContentsFirstpath(StringBuilder path, UInt32 monitoringPolicyId);
 
-            [DllImport("" + cvclient_lib)]
+            [DllImport(cvclient_lib)]
             public static extern IntPtr indexCollectedDataCVS(UInt32 clientId, StringBuilder xmlStr, UInt32 flags, int timeoutSec, ref UInt32 outputSize);
 
             /// <summary>
             /// The entry point is named explicitly, so the managed method name can change without
             /// breaking the binding.
             /// </summary>
-            [DllImport("" + cvclient_lib, EntryPoint = "ProcessCachedFiles")]
+            [DllImport(cvclient_lib, EntryPoint = "ProcessCachedFiles")]
             public static extern int ProcessCachedFiles(string requestId);
 
-            [DllImport("" + cvclient_lib)]
+            [DllImport(cvclient_lib)]
             public static extern int cvClientGetCommCellName(IntPtr clientPtr, StringBuilder commcellName, UInt32 size);
         }
     }

@@ -101,9 +101,9 @@ namespace AppMgrCppSharp
         public void info(int id, UInt32 jobID, int ET_Flags)
         {
             if (Util.IsWindows())
-                EVEvent_Win.evEventInfo(m_EvEventExtern, id, (uint)jobID, ET_Flags);
+                EVEvent_Win.evEventInfo(m_EvEventExtern, id, jobID, ET_Flags);
             else
-                EVEvent_Nix.evEventInfo(m_EvEventExtern, id, (uint)jobID, ET_Flags);
+                EVEvent_Nix.evEventInfo(m_EvEventExtern, id, jobID, ET_Flags);
             GC.KeepAlive(this);
         }
 
@@ -130,7 +130,7 @@ namespace AppMgrCppSharp
         public string evPrintf(UInt32 msgId, ref string msg, UInt32 msgSize, int localeId)
         {
             IntPtr AMessage;
-            UInt64 msgSizeLL = (ulong)msgSize;
+            UInt64 msgSizeLL = msgSize;
             if (Util.IsWindows())
                 AMessage = EVEvent_Win.evPrintfWithLocaleId(m_EvEventExtern, msgId, ref msgSizeLL, (uint)localeId);
             else
