@@ -194,19 +194,19 @@ namespace AppMgrCppSharp
 			 /// </summary>
 			 private const string libPath = "../Base/libCVAppMgrExtern.so";
 
-            [DllImport("../Base/libCVAppMgrExtern.so", EntryPoint = "createXMLHandlerObj")]
+            [DllImport(libPath, EntryPoint = "createXMLHandlerObj")]
              public static extern IntPtr createXMLHandlerObj();
 
-            [DllImport("../Base/libCVAppMgrExtern.so", EntryPoint = "deleteXMLHandlerObj")]
+            [DllImport(libPath, EntryPoint = "deleteXMLHandlerObj")]
              public static extern void deleteXMLHandlerObj(IntPtr obj);
 
-            [DllImport("../Base/libCVAppMgrExtern.so", EntryPoint = "delete_xmlhandler_output")]
+            [DllImport(libPath, EntryPoint = "delete_xmlhandler_output")]
              public static extern void delete_xmlhandler_output(IntPtr strPtr);
 
-            [DllImport("../Base/libCVAppMgrExtern.so", EntryPoint = "xmlHandlerHandleXMLRequest_Service")]
+            [DllImport(libPath, EntryPoint = "xmlHandlerHandleXMLRequest_Service")]
              public static extern IntPtr xmlHandlerHandleXMLRequest_Service(IntPtr xmlHandler, UInt32 userId, UInt32 localeId, UInt32 messageType, Byte[] inputXMlStr,
                                                                             StringBuilder errorStr,UInt32 errorStrSize, String xmlFeature, ref UInt32 outputSize, ref Int32 retVal);
-            [DllImport("../Base/libCVAppMgrExtern.so", EntryPoint = "xmlHandlerHandleXMLRequest")]
+            [DllImport(libPath, EntryPoint = "xmlHandlerHandleXMLRequest")]
              public static extern IntPtr xmlHandlerHandleXMLRequest(IntPtr xmlHandler, UInt32 userId, UInt32 localeId, UInt32 messageType, Byte[] inputXMlStr,
                                                                            StringBuilder errorStr, UInt32 errorStrSize, String xmlFeature, ref UInt32 outputSize, ref Int32 retVal);
 		 }
@@ -597,10 +597,10 @@ namespace AppMgrCppSharp
 	{
 		private const String libPath = "libCVAppMgrExtern.so";
 
-		[DllImport("libCVAppMgrExtern.so",EntryPoint="AppTypes_isFileSystemAppType")]
+		[DllImport(libPath, EntryPoint = "AppTypes_isFileSystemAppType")]
 		public static extern int AppTypes_isFileSystemAppType(int appTypeId);
 
-		[DllImport("libCVAppMgrExtern.so",EntryPoint="AppTypes_isDBAppType")]
+		[DllImport(libPath, EntryPoint = "AppTypes_isDBAppType")]
 		public static extern int AppTypes_isDBAppType(int appTypeId);
 	}
 
