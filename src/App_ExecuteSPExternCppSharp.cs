@@ -107,12 +107,12 @@ namespace AppMgrCppSharp
                 // A zero transaction pointer is passed, so the call runs without a caller-supplied
                 // transaction.
                 tempRetVal =
-                    App_ExecuteSP_Win.App_ExecuteSPexecuteStoredProcedure(m_App_ExecuteSPPtr, messageId, byteXMLInput, new System.IntPtr(0), ref outputSize, ref retVal);
+                    App_ExecuteSP_Win.App_ExecuteSPexecuteStoredProcedure(m_App_ExecuteSPPtr, messageId, byteXMLInput, IntPtr.Zero, ref outputSize, ref retVal);
             }
             else
             {
                 tempRetVal =
-                    App_ExecuteSP_Nix.App_ExecuteSPexecuteStoredProcedure(m_App_ExecuteSPPtr, messageId, byteXMLInput, new System.IntPtr(0), ref outputSize, ref retVal);
+                    App_ExecuteSP_Nix.App_ExecuteSPexecuteStoredProcedure(m_App_ExecuteSPPtr, messageId, byteXMLInput, IntPtr.Zero, ref outputSize, ref retVal);
             }
 
             // The native output is copied to a managed string before its buffer is released below;
@@ -153,12 +153,12 @@ namespace AppMgrCppSharp
             if (Util.IsWindows())
             {
                 tempRetVal =
-                    App_ExecuteSP_Win.App_ExecuteSPexecuteGetStoredProcedure(m_App_ExecuteSPPtr, messageId, byteXMLInput, new System.IntPtr(0), ref outputSize, ref retVal);
+                    App_ExecuteSP_Win.App_ExecuteSPexecuteGetStoredProcedure(m_App_ExecuteSPPtr, messageId, byteXMLInput, IntPtr.Zero, ref outputSize, ref retVal);
             }
             else
             {
                 tempRetVal =
-                    App_ExecuteSP_Nix.App_ExecuteSPexecuteGetStoredProcedure(m_App_ExecuteSPPtr, messageId, byteXMLInput, new System.IntPtr(0), ref outputSize, ref retVal);
+                    App_ExecuteSP_Nix.App_ExecuteSPexecuteGetStoredProcedure(m_App_ExecuteSPPtr, messageId, byteXMLInput, IntPtr.Zero, ref outputSize, ref retVal);
             }
 
             outputString = Util.UTF8PtrToManagedStr(tempRetVal, outputSize);
@@ -193,12 +193,12 @@ namespace AppMgrCppSharp
             if (Util.IsWindows())
             {
                 tempRetVal =
-                    App_ExecuteSP_Win.App_ExecuteSPexecuteSetStoredProcedure(m_App_ExecuteSPPtr, messageId, byteXMLInput, new System.IntPtr(0), ref outputSize, ref retVal);
+                    App_ExecuteSP_Win.App_ExecuteSPexecuteSetStoredProcedure(m_App_ExecuteSPPtr, messageId, byteXMLInput, IntPtr.Zero, ref outputSize, ref retVal);
             }
             else
             {
                 tempRetVal =
-                    App_ExecuteSP_Nix.App_ExecuteSPexecuteSetStoredProcedure(m_App_ExecuteSPPtr, messageId, byteXMLInput, new System.IntPtr(0), ref outputSize, ref retVal);
+                    App_ExecuteSP_Nix.App_ExecuteSPexecuteSetStoredProcedure(m_App_ExecuteSPPtr, messageId, byteXMLInput, IntPtr.Zero, ref outputSize, ref retVal);
             }
 
             outputString = Util.UTF8PtrToManagedStr(tempRetVal, outputSize);

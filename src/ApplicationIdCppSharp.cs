@@ -88,7 +88,7 @@ namespace AppMgrCppSharp
 
         private CVClientCppSharp getClient()
         {
-            IntPtr client = new IntPtr();
+            IntPtr client;
 
             if (Util.IsWindows())
                 client = ApplicationId_Win.applicationIdGetClient(m_ApplicationIdPtr);

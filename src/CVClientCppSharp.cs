@@ -414,9 +414,7 @@ namespace AppMgrCppSharp
             // the native object it points to.
             GC.KeepAlive(cvclientObj);
 
-            CVClientCppSharp retObj = new CVClientCppSharp(id);
-
-            return retObj;
+            return new CVClientCppSharp(id);
         }
 
         /// <summary>

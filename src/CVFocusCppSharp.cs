@@ -89,8 +89,7 @@ namespace AppMgrCppSharp
 
             // The native side returns a zero-terminated ANSI string. The pointer is not freed
             // here, so its memory stays owned by the native library.
-            string text = Marshal.PtrToStringAnsi(tmpInstanceName); // zero terminated
-            return text;
+            return Marshal.PtrToStringAnsi(tmpInstanceName); // zero terminated
         }
     }
 }

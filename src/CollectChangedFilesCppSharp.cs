@@ -42,7 +42,7 @@ namespace AppMgrCppSharp
         /// </summary>
         public int GetModifiedFileList2(ref string xmlStr, ref string errorString)
         {
-            IntPtr tempretVal = new IntPtr();
+            IntPtr tempretVal;
             uint outputSize = 0;
             int retVal = -1;
 

@@ -163,8 +163,7 @@ namespace AppMgrCppSharp
            // 0 gives an empty string.
            Byte[] byte_array = new Byte[(int)size];
            Marshal.Copy(sPtr, byte_array, 0, (int)size);
-           string s1 = Encoding.UTF8.GetString(byte_array);
-           return s1;
+           return Encoding.UTF8.GetString(byte_array);
        }
 
        internal static Byte[] ManagedStrToUTF8ByteArray(String str)
