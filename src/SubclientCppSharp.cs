@@ -5,7 +5,7 @@ using System.Text;
 namespace AppMgrCppSharp
 {
     /// <summary>
-    /// Wraps one native backup-set object, created from a numeric id. Every call picks the Windows
+    /// Wraps one native subclient object, created from a numeric id. Every call picks the Windows
     /// or Linux import at run time, so both import sets must declare identical signatures.
     /// </summary>
     public class SubclientCppSharp
@@ -57,7 +57,7 @@ namespace AppMgrCppSharp
              }
 
             /// <summary>
-            /// There is no Dispose here, so the native object for this backup set is freed only
+            /// There is no Dispose here, so the native object for this subclient is freed only
             /// when the finalizer runs, and always exactly once.
             /// </summary>
             ~SubclientCppSharp()
@@ -188,7 +188,7 @@ namespace AppMgrCppSharp
 		 {
 			 /// <summary>
 			 /// The Linux XML handler imports load from a relative Base directory path, while the
-			 /// backup-set imports here use a bare library name that relies on the loader's search
+			 /// subclient imports here use a bare library name that relies on the loader's search
 			 /// path.
 			 /// </summary>
 			 private const string libPath = "../Base/libCVAppMgrExtern.so";
@@ -639,7 +639,7 @@ namespace AppMgrCppSharp
 		public static extern int cvGlobalParamSetIntValue(IntPtr obj,string nameParam, int value);
 
 		[DllImport("libCVAppMgrExtern.so",EntryPoint="cvGlobalParamDeleteOutputStr")]
-		public static extern void cvGlobalParamDeleteOutputStr(IntPtr obj);
+		public static extern void cvGlobalParamDeleteOutputStr(IntPtr strPtr);
 
 		[DllImport("libCVAppMgrExtern.so",EntryPoint="cvGlobalParamRemoveKey")]
 		public static extern int cvGlobalParamRemoveKey(IntPtr obj,string nameParam);
@@ -666,7 +666,7 @@ namespace AppMgrCppSharp
 		public static extern int cvGlobalParamSetIntValue(IntPtr obj,string nameParam,int value);
 
 		[DllImport("..\\Base\\CVAppMgrExtern.dll", EntryPoint = "cvGlobalParamDeleteOutputStr")]
-		public static extern void cvGlobalParamDeleteOutputStr(IntPtr obj);
+		public static extern void cvGlobalParamDeleteOutputStr(IntPtr strPtr);
 
 		[DllImport("..\\Base\\CVAppMgrExtern.dll", EntryPoint = "cvGlobalParamRemoveKey")]
 		public static extern int cvGlobalParamRemoveKey(IntPtr obj,string nameParam);
